@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace SecondInternalAttendance
+{
+    public partial class App : Application
+    {
+    }
+}
