@@ -51,18 +51,8 @@ namespace SecondInternalAttendance
                 attendanceList.Add(new Attendance { Name = name, Present = present });
             }
 
-            using (ExcelPackage package = new ExcelPackage())
+            using (ExcelPackage package = AttendanceWorkbook.Create(attendanceList))
             {
-                var worksheet = package.Workbook.Worksheets.Add("Attendance");
-                worksheet.Cells[1, 1].Value = "Name";
-                worksheet.Cells[1, 2].Value = "Present";
-
-                for (int i = 0; i < attendanceList.Count; i++)
-                {
-                    worksheet.Cells[i + 2, 1].Value = attendanceList[i].Name;
-                    worksheet.Cells[i + 2, 2].Value = attendanceList[i].Present;
-                }
-
                 // Generate default file name with course and date
                 string selectedCourse = (CourseComboBox.SelectedItem as ComboBoxItem)?.Content.ToString();
                 string selectedDate = DatePicker.SelectedDate?.ToString("yyyy-MM-dd") ?? DateTime.Now.ToString("yyyy-MM-dd");
@@ -86,42 +76,10 @@ namespace SecondInternalAttendance
 
         private void CountAttendance_Click(object sender, RoutedEventArgs e)
         {
-            var attendanceCounts = new Dictionary<string, (int YesCount, int NoCount)>();
-
             // Check if the folder exists
             if (Directory.Exists(FolderPath))
             {
-                // Get all Excel files in the folder
-                string[] excelFiles = Directory.GetFiles(FolderPath, "*.xlsx");
-
-                foreach (string file in excelFiles)
-                {
-                    using (ExcelPackage package = new ExcelPackage(new FileInfo(file)))
-                    {
-                        var worksheet = package.Workbook.Worksheets[0]; // Assuming the first worksheet
-                        int rowCount = worksheet.Dimension.Rows;
-
-                        for (int row = 2; row <= rowCount; row++) // Starting from 2 to skip header
-                        {
-                            string name = worksheet.Cells[row, 1].Value.ToString();
-                            string present = worksheet.Cells[row, 2].Value.ToString();
-
-                            if (!attendanceCounts.ContainsKey(name))
-                            {
-                                attendanceCounts[name] = (0, 0); // Initialize if not present
-                            }
-
-                            if (present.Equals("YES", StringComparison.OrdinalIgnoreCase))
-                            {
-                                attendanceCounts[name] = (attendanceCounts[name].YesCount + 1, attendanceCounts[name].NoCount);
-                            }
-                            else if (present.Equals("NO", StringComparison.OrdinalIgnoreCase))
-                            {
-                                attendanceCounts[name] = (attendanceCounts[name].YesCount, attendanceCounts[name].NoCount + 1);
-                            }
-                        }
-                    }
-                }
+                var attendanceCounts = AttendanceWorkbook.Count(FolderPath);
 
                 // Clear TextBox before displaying results
                 ResultsTextBox.Clear();
@@ -147,5 +105,63 @@ namespace SecondInternalAttendance
     {
         public string Name { get; set; }
         public string Present { get; set; }
+    }
+
+    public static class AttendanceWorkbook
+    {
+        public static ExcelPackage Create(List<Attendance> attendanceList)
+        {
+            ExcelPackage package = new ExcelPackage();
+            var worksheet = package.Workbook.Worksheets.Add("Attendance");
+            worksheet.Cells[1, 1].Value = "Name";
+            worksheet.Cells[1, 2].Value = "Present";
+
+            for (int i = 0; i < attendanceList.Count; i++)
+            {
+                worksheet.Cells[i + 2, 1].Value = attendanceList[i].Name;
+                worksheet.Cells[i + 2, 2].Value = attendanceList[i].Present;
+            }
+
+            return package;
+        }
+
+        public static Dictionary<string, (int YesCount, int NoCount)> Count(string folderPath)
+        {
+            var attendanceCounts = new Dictionary<string, (int YesCount, int NoCount)>();
+
+            // Get all Excel files in the folder
+            string[] excelFiles = Directory.GetFiles(folderPath, "*.xlsx");
+
+            foreach (string file in excelFiles)
+            {
+                using (ExcelPackage package = new ExcelPackage(new FileInfo(file)))
+                {
+                    var worksheet = package.Workbook.Worksheets[0]; // Assuming the first worksheet
+                    int rowCount = worksheet.Dimension.Rows;
+
+                    for (int row = 2; row <= rowCount; row++) // Starting from 2 to skip header
+                    {
+                        string name = worksheet.Cells[row, 1].Value.ToString();
+                        string present = worksheet.Cells[row, 2].Value.ToString();
+
+                        if (!attendanceCounts.ContainsKey(name))
+                        {
+                            attendanceCounts[name] = (0, 0); // Initialize if not present
+                        }
+
+                        if (present.Equals("YES", StringComparison.OrdinalIgnoreCase))
+                        {
+                            attendanceCounts[name] = (attendanceCounts[name].YesCount + 1, attendanceCounts[name].NoCount);
+                        }
+                        else if (present.Equals("NO", StringComparison.OrdinalIgnoreCase))
+                        {
+                            attendanceCounts[name] = (attendanceCounts[name].YesCount, attendanceCounts[name].NoCount + 1);
+                        }
+                    }
+                }
+            }
+
+            return attendanceCounts;
+        }
     }
 }
