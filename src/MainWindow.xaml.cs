@@ -68,8 +68,15 @@ namespace SecondInternalAttendance
                 if (saveFileDialog.ShowDialog() == true)
                 {
                     FileInfo excelFile = new FileInfo(saveFileDialog.FileName);
-                    package.SaveAs(excelFile);
-                    MessageBox.Show("Attendance exported successfully!");
+                    try
+                    {
+                        package.SaveAs(excelFile);
+                        MessageBox.Show("Attendance exported successfully!");
+                    }
+                    catch (Exception ex)
+                    {
+                        MessageBox.Show($"Could not save the file: {ex.Message}");
+                    }
                 }
             }
         }
@@ -134,6 +141,9 @@ namespace SecondInternalAttendance
 
             foreach (string file in excelFiles)
             {
+                // Skip the "~$" lock file that Excel leaves beside an open workbook
+                if (Path.GetFileName(file).StartsWith("~$")) continue;
+
                 using (ExcelPackage package = new ExcelPackage(new FileInfo(file)))
                 {
                     var worksheet = package.Workbook.Worksheets[0]; // Assuming the first worksheet

@@ -50,6 +50,7 @@ public class AttendanceWorkbookTests : IDisposable
     {
         Export("day.xlsx", ("A", "yes"), ("B", "LATE"), ("C", "no"));
         File.WriteAllText(Path.Combine(_folder, "notes.txt"), "A,YES");
+        File.WriteAllText(Path.Combine(_folder, "~$day.xlsx"), "owner"); // lock file left while day.xlsx is open
 
         var expected = new Dictionary<string, (int YesCount, int NoCount)>
         {
@@ -57,7 +58,7 @@ public class AttendanceWorkbookTests : IDisposable
             ["B"] = (0, 0), // neither YES nor NO: listed, counted in neither
             ["C"] = (0, 1),
         };
-        // The header row is not counted and notes.txt is not read.
+        // The header row is not counted; notes.txt and the lock file are not read.
         Assert.Equal(expected, AttendanceWorkbook.Count(_folder));
     }
 }
